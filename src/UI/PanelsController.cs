@@ -1,4 +1,5 @@
 using RoR2.UI;
+using StageTracker.Config;
 using StageTracker.Tracking;
 using UnityEngine;
 
@@ -25,8 +26,8 @@ namespace StageTracker.UI
         private HUD _hud;
         private HudPanel _loot;
         private HudPanel _drone;
-        private Tracking.LootData _lootData;
-        private Tracking.DroneData _droneData;
+        private LootData _lootData;
+        private DroneData _droneData;
         private float _lastScan;
         private int _framesSinceStart;
 
@@ -52,13 +53,13 @@ namespace StageTracker.UI
                 }
             }
 
-            Config.ModConfig config = Plugin.Config;
+            ModConfig config = Plugin.Config;
             if (config == null)
             {
                 return;
             }
 
-            bool stageView = config.PanelMode.Value == Config.DisplayMode.AlwaysVisible ||
+            bool stageView = config.PanelMode.Value == DisplayMode.AlwaysVisible ||
                              (_hud && _hud.scoreboardPanel && _hud.scoreboardPanel.activeSelf);
 
             bool showLoot = stageView && config.ShowLootPanel.Value;
